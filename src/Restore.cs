@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Restore : MonoBehaviour
+{
+    public void Click()
+    {
+        IAPManager.INSTANCE.RestorePurchase();
+    }
+}
