@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Sits beside the end screen's Animator.
+/// </summary>
+public class EndScreenGui : MonoBehaviour
+{
+}
