@@ -145,8 +145,6 @@ public class ManageShadowOnTerrain : MonoBehaviour
             float minY = checks[0].z;
             float maxY = minY;
 
-            Color c = texture.GetPixel(Mathf.RoundToInt((minX - pos.x)*scalex), Mathf.RoundToInt((minY - pos.z)*scaley));
-
             for (int i = 1; i < checks.Length; i++)
             {
                 float x = checks[i].x;
@@ -160,6 +158,8 @@ public class ManageShadowOnTerrain : MonoBehaviour
                 if (maxY < y)
                     maxY = y;
             }
+
+            Color c = texture.GetPixel(Mathf.RoundToInt((minX - pos.x)*scalex), Mathf.RoundToInt((minY - pos.z)*scaley));
 
             maxX = Mathf.RoundToInt((maxX - pos.x)*scalex);
             maxY = Mathf.RoundToInt((maxY - pos.z)*scaley);
