@@ -40,6 +40,11 @@ public abstract class GameTest
 
     protected static GameObject Named(string name) => Array.Find(Object.FindObjectsOfType<Transform>(), t => t.name == name)?.gameObject;
 
+    /// <summary>Active or not.</summary>
+    protected static GameObject Any(string name) => Engine.objects.Find(g => g.name == name);
+
+    protected static string Scene => SceneManager.GetActiveScene().name;
+
     protected static string Text(string name) => Named(name).GetComponent<UnityEngine.UI.Text>().text;
 
     /// <summary>Online game: Lobby, then the room.</summary>

@@ -85,6 +85,7 @@ namespace UnityEngine
         /// <summary>Clears the scene, the clock, PlayerPrefs and the game server.</summary>
         public static void Reset()
         {
+            foreach (var o in objects.SelectMany(g => g.components.Append<Object>(g)).Concat(Resources.cache.Values)) o.destroyed = true;
             objects.Clear();
             pending.Clear();
             routines.Clear();
