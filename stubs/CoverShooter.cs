@@ -27,6 +27,13 @@ namespace CoverShooter
     {
         public int killerID = -1;
 
+        /// <summary>The local player's character shows the storm image while it stands in the storm.</summary>
+        void Update()
+        {
+            if (IngameManager.isBattleRoyale && CharacterMotor.myPlayerT == transform)
+                IngameManager.StormImageState(IngameManager.isOnStorm(transform.position));
+        }
+
         /// <summary>The character is killed by the player with that ID, and told so, as the package reports a death.</summary>
         public void Die(int killer)
         {

@@ -55,10 +55,11 @@ public class GameTests : GameTest
         var origin = IngameManager.StormOrigin;
         Assert.False(IngameManager.isOnStorm(origin + new Vector3(130, 50, 0)));
         Assert.True(IngameManager.isOnStorm(origin + new Vector3(131, 0, 0)));
-        IngameManager.StormImageState(false);
-        IngameManager.StormImageState(true);
+        IngameManager.StormImageState(false); // its state is static and outlives the previous test's scene
+        Play("click:Jump", "wait:0.1");
         Assert.NotNull(Named("StormImage"));
-        IngameManager.StormImageState(false);
+        IngameManager.myPlayer.position = origin;
+        Play("wait:0.1");
         Assert.Null(Named("StormImage"));
     }
 
