@@ -60,7 +60,7 @@ namespace UnityEngine
         }
 
         /// <summary>Makes objects without waking them, then wakes them in the order made.</summary>
-        public static void Build(Action make)
+        internal static void Build(Action make)
         {
             if (building)
             {
@@ -77,7 +77,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a message on every MonoBehaviour of the active objects.</summary>
-        public static void Broadcast(string message, params object[] args)
+        internal static void Broadcast(string message, params object[] args)
         {
             foreach (var b in Live().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList()) Send(b, message, args);
         }
