@@ -79,7 +79,7 @@ namespace UnityEngine
         /// <summary>Calls a message on every MonoBehaviour of the active objects.</summary>
         internal static void Broadcast(string message, params object[] args)
         {
-            foreach (var b in Live().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList()) Send(b, message, args);
+            foreach (var b in Object.FindObjectsOfType<MonoBehaviour>()) Send(b, message, args);
         }
 
         /// <summary>Clears the scene, the clock, PlayerPrefs and the game server.</summary>
@@ -103,7 +103,7 @@ namespace UnityEngine
         internal static IEnumerable<GameObject> Live() => objects.Where(g => g && g.activeInHierarchy);
 
         static List<MonoBehaviour> Behaviours() =>
-            Live().SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.awoken && b.enabled).ToList();
+            Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.awoken && b.enabled).ToList();
 
         static void Run(MonoBehaviour b, string message)
         {
