@@ -295,7 +295,7 @@ public class IngameManager : MonoBehaviour
         }
         KillCamCharacter = null;
         // When the current target is not in the list, ind is -1 and the search starts at index 0.
-        for (int i = 1; i < CharacterMotors.Count; i++)
+        for (int i = 1; i < CharacterMotors.Count + (ind < 0 ? 1 : 0); i++)
         {
             int n = ind + i;
             if (n > CharacterMotors.Count - 1)
@@ -328,7 +328,7 @@ public class IngameManager : MonoBehaviour
             }
         }
         KillCamCharacter = null;
-        for (int i = 1; i < CharacterMotors.Count; i++)
+        for (int i = ind < 0 ? 0 : 1; i < CharacterMotors.Count; i++)
         {
             int n = ind - i;
             if (n < 0)
