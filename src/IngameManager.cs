@@ -456,7 +456,6 @@ public class IngameManager : MonoBehaviour
     /// </summary>
     private IEnumerator SpawnWeapons()
     {
-        SpawnEnemies enSpawner = FindObjectOfType<SpawnEnemies>();
         for (int z = 0; z < 5; z++)
         {
             yield return new WaitForSeconds(3);
@@ -683,7 +682,6 @@ public class IngameManager : MonoBehaviour
     /// </summary>
     private IEnumerator SetProperies()
     {
-        SpawnEnemies enSpawner = FindObjectOfType<SpawnEnemies>();
         startTime = PhotonNetwork.ServerTimestamp;
         for (int z = 0; z < 5; z++)
         {

@@ -57,7 +57,6 @@ public class MainScript : MonoBehaviour {
         // Buttons are matched by their own and their parent's object names, so renaming them in
         // the scene silently drops these listeners.
         UnityEngine.UI.Button[] buts = GameObject.FindObjectsOfType<UnityEngine.UI.Button>();
-        var tips = new List<string>();
         for (int i = 0; i < buts.Length; i++)
         {
             if (buts[i].transform.parent.name == "Money Panel")

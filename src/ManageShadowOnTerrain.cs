@@ -26,7 +26,6 @@ public class ManageShadowOnTerrain : MonoBehaviour
         MeshRenderer mr = obj.AddComponent<MeshRenderer>();
         TerrainData data = instance.terrain.terrainData;
         var ti = data.treeInstances[id];
-        var prefab = data.treePrototypes[ti.prototypeIndex].prefab;
 
         mf.sharedMesh = instance.TreeMeshes[ti.prototypeIndex];
         Material mat = instance.TreeMaterials[ti.prototypeIndex];
@@ -103,7 +102,6 @@ public class ManageShadowOnTerrain : MonoBehaviour
     private IEnumerator Wait()
     {
         yield return new WaitForSeconds(.05f);
-        var terrain = Terrain.activeTerrain;
         var data = ManageShadowOnTerrain.instance.terrain.terrainData;
         var trees = data.treeInstances;
         for (int i = 0; i < this.HideTree.Count; i++)

@@ -111,8 +111,7 @@ public class LevelTests : GameTest
         terrain.terrainData = new TerrainData
         {
             size = new Vector3(100, 50, 100),
-            treeInstances = new[] { new TreeInstance(), new TreeInstance(), new TreeInstance { color = new Color(1, 0.5f, 0) } },
-            treePrototypes = new[] { new TreePrototype() }
+            treeInstances = new[] { new TreeInstance(), new TreeInstance(), new TreeInstance { color = new Color(1, 0.5f, 0) } }
         };
         return terrain;
     }

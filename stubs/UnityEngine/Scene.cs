@@ -125,7 +125,6 @@ namespace UnityEngine
     {
         TreeInstance[] trees = new TreeInstance[0];
         public Vector3 size;
-        public TreePrototype[] treePrototypes = new TreePrototype[0];
 
         /// <summary>Reads a copy; setting replaces them.</summary>
         public TreeInstance[] treeInstances
@@ -142,11 +141,6 @@ namespace UnityEngine
         public Vector3 position;
         public int prototypeIndex;
         public Color color;
-    }
-
-    public class TreePrototype
-    {
-        public GameObject prefab;
     }
 }
 
