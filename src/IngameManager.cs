@@ -161,7 +161,7 @@ public class IngameManager : MonoBehaviour
             StormCylinder.gameObject.SetActive(true);
             Camera.transform.SetParent(pivot);
             // Before the jump the camera sits on the pivot, 38.4 units back.
-            Camera.transform.localPosition = new Vector3(0, 0, -9.6f * 4);
+            Camera.transform.localPosition = new Vector3(0, 0, -38.4f);
             Camera.transform.localRotation = Quaternion.identity;
             StartCoroutine(SpawnWeapons());
             StartCoroutine(JumpButtonShow());
@@ -205,7 +205,7 @@ public class IngameManager : MonoBehaviour
         d[2] = SaveSystem.GetInt("Para", 0);
         d[3] = SaveSystem.GetInt("Skin" + SaveSystem.GetInt("Character",0),0);
         // The player prefab is chosen by character index and appears 1 unit below the plane.
-        GameObject player = PhotonNetwork.Instantiate("Player" + SaveSystem.GetInt("Character", 0), Plane.position + (Vector3.down) *1f,
+        GameObject player = PhotonNetwork.Instantiate("Player" + SaveSystem.GetInt("Character", 0), Plane.position + Vector3.down,
             Quaternion.identity, 0, d);
         myPlayer = player.transform;
 
@@ -366,8 +366,8 @@ public class IngameManager : MonoBehaviour
     IEnumerator VWait()
     {
         yield return new WaitForSeconds(0.1f);
-        Camera.transform.localPosition = new Vector3(0, 0, -16f * 0.25f);
-        Camera.transform.localRotation = Quaternion.Euler(1.85f * 4f * 1, 0, 0);
+        Camera.transform.localPosition = new Vector3(0, 0, -4f);
+        Camera.transform.localRotation = Quaternion.Euler(7.4f, 0, 0);
     }
 
     public void PlayerCamera()
